@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class BaseReactOnShot : MonoBehaviour, IReactOnShot
+{
+    public abstract void OnShot();
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class BaseTriggerableObject : MonoBehaviour, ITriggerableObject
+{
+    public abstract void OnTriggered();
+}
