@@ -1,5 +1,7 @@
 using UnityEngine;
 
+public delegate void LevelMgrDelegate(LevelManager levelMgr);
+
 public class LevelManager : MonoBehaviour 
 {
 	public Vector2 boundsMin = new Vector2(-100.0f, -10.0f);
@@ -48,7 +50,7 @@ public class LevelManager : MonoBehaviour
 
 	private void Awake()
 	{
-		FadeEffect.Instance.StartFadeFromBlack(3.0f);
+		FadeEffect.Instance.StartFadeFromBlack(3.0f, null);
 	}
 	
 	// Use this for initialization

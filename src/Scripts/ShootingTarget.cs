@@ -1,5 +1,7 @@
 using UnityEngine;
 
+public delegate void ShootingTargetDelegate(ShootingTarget target);
+
 [RequireComponent(typeof(Collider))]
 [RequireComponent(typeof(AnimationManager))]
 public class ShootingTarget : BaseReactOnShot

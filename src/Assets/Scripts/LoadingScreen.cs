@@ -15,6 +15,9 @@ public class LoadingScreen : MonoBehaviour
 			circlesAngles[i] = 0.0f;
 			circlesAngVels[i] = 0.0f;
 		}
+		
+		// Load the chosen level
+		Application.LoadLevel(GameSetupInfo.Instance.nextLevel);
 	}
 	
 	// Update is called once per frame

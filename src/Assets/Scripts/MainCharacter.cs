@@ -1,6 +1,8 @@
 using UnityEngine;
 using System;
 
+public delegate void MainCharacterDelegate(MainCharacter character);
+
 [RequireComponent(typeof(CharacterController))]
 [RequireComponent(typeof(AnimationManager))]
 public class MainCharacter : MonoBehaviour

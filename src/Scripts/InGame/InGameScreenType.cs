@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public enum InGameScreenType
+{
+	HUD,
+	Pause,
+	ConfirmExit,
+	HowToPlay,
+	DinosaurInfo,
+	FinishedLevelScreen,
+}

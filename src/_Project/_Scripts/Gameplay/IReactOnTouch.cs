@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IReactOnTouch
+{
+    void OnTouched(MainCharacter player);
+}

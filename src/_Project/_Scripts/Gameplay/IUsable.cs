@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IUsable
+{
+    void OnExecuteAction(MainCharacter player);
+}
