@@ -55,6 +55,9 @@ namespace UnityEngine
 				Load(level);
 			}
 			Compact();
+
+			// What became live in this frame starts now, before the host's next input
+			RunStarts();
 		}
 
 		public static void Run(float seconds)
