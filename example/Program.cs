@@ -36,7 +36,7 @@ public static class Program
 		Scenes.Register();
 	}
 
-	// One command; a click, a press, a release or a key takes the frame it happens in
+	// One command; a click, a press, a release, a key or a change of focus takes the frame it happens in
 	private static string Execute(string[] words)
 	{
 		if(words.Length == 0) return null;
@@ -68,7 +68,7 @@ public static class Program
 		case "focus":
 			if(arg != "off" && arg != "on") return "usage: focus off|on";
 			Engine.Broadcast("OnApplicationPause", arg == "off");
-			return null;
+			break;
 		case "show":
 			Show();
 			return null;

@@ -1,25 +1,16 @@
 // Stand-in for the game's Facebook manager (Facebook sign-in and wall posts can't be reached here).
 // The signed-in account comes from the environment, read on each call: FACEBOOK_USER_ID and
-// FACEBOOK_USER_NAME (the name falls back to the id). Calls complete at once and are logged.
+// FACEBOOK_USER_NAME (the name falls back to the id). Calls answer on the next frame and are logged.
 using System;
 using UnityEngine;
 
 public delegate void FacebookDelegate(FacebookMgr mgr);
 
-public class FacebookMgr
+public class FacebookMgr : ServiceStandIn
 {
-    private static FacebookMgr instance;
-
     public static FacebookMgr Instance
     {
-        get
-        {
-            if (instance == null)
-            {
-                instance = new FacebookMgr();
-            }
-            return instance;
-        }
+        get { return Get<FacebookMgr>(); }
     }
 
     public string UserId { get; private set; }
@@ -33,32 +24,30 @@ public class FacebookMgr
             Debug.Log("FacebookMgr: nobody is signed in to Facebook (FACEBOOK_USER_ID is not set)");
             return;
         }
-        UserId = id;
-        UserName = name;
-        Debug.Log("FacebookMgr: signed in as '" + name + "' (id " + id + ")");
-        if (onFinished != null)
+        Later(() =>
         {
+            UserId = id;
+            UserName = name;
+            Debug.Log("FacebookMgr: signed in as '" + name + "' (id " + id + ")");
             onFinished(this);
-        }
+        });
     }
 
     public void AsyncPostToWall(string message, FacebookDelegate onSucceeded, FacebookDelegate onFailed)
     {
         string id, name;
-        if (!GetAccount(out id, out name))
+        bool signedIn = GetAccount(out id, out name);
+        Later(() =>
         {
-            Debug.Log("FacebookMgr: post failed, nobody is signed in to Facebook: " + message);
-            if (onFailed != null)
+            if (!signedIn)
             {
+                Debug.Log("FacebookMgr: post failed, nobody is signed in to Facebook: " + message);
                 onFailed(this);
+                return;
             }
-            return;
-        }
-        Debug.Log("FacebookMgr: posted to the wall of '" + name + "' (id " + id + "): " + message);
-        if (onSucceeded != null)
-        {
+            Debug.Log("FacebookMgr: posted to the wall of '" + name + "' (id " + id + "): " + message);
             onSucceeded(this);
-        }
+        });
     }
 
     private static bool GetAccount(out string id, out string name)

@@ -1,44 +1,32 @@
 // Stand-in for the game's Twitter manager (Twitter sign-in and tweets can't be reached here).
-// The account to connect is named by the environment variable TWITTER_USER, read on each call;
-// an account stays connected while TWITTER_USER still names it. Calls complete at once and are logged.
+// The account to connect is named by the environment variable TWITTER_USER, read when connecting.
+// Calls answer on the next frame and are logged.
 using System;
 using UnityEngine;
 
 public delegate void TwitterDelegate(TwitterMgr mgr);
 
-public class TwitterMgr
+public class TwitterMgr : ServiceStandIn
 {
-    private static TwitterMgr instance;
     private string connectedUser;
 
     public static TwitterMgr Instance
     {
-        get
-        {
-            if (instance == null)
-            {
-                instance = new TwitterMgr();
-            }
-            return instance;
-        }
+        get { return Get<TwitterMgr>(); }
     }
 
     public bool UserConnected
     {
-        get
-        {
-            return !string.IsNullOrEmpty(connectedUser)
-                && connectedUser == Environment.GetEnvironmentVariable("TWITTER_USER");
-        }
+        get { return connectedUser != null; }
     }
 
     public void AsyncIsUserConnected(TwitterDelegate onFinished)
     {
-        Debug.Log("TwitterMgr: user connected: " + UserConnected + (UserConnected ? " (@" + connectedUser + ")" : ""));
-        if (onFinished != null)
+        Later(() =>
         {
+            Debug.Log("TwitterMgr: user connected: " + UserConnected);
             onFinished(this);
-        }
+        });
     }
 
     public void AsyncAuthenticateUser()
@@ -46,7 +34,6 @@ public class TwitterMgr
         string user = Environment.GetEnvironmentVariable("TWITTER_USER");
         if (string.IsNullOrEmpty(user))
         {
-            connectedUser = null;
             Debug.Log("TwitterMgr: can't connect to Twitter, no account (TWITTER_USER is not set)");
             return;
         }
@@ -56,19 +43,16 @@ public class TwitterMgr
 
     public void AsyncPostTweet(string message, TwitterDelegate onSucceeded, TwitterDelegate onFailed)
     {
-        if (!UserConnected)
+        Later(() =>
         {
-            Debug.Log("TwitterMgr: tweet failed, no account connected: " + message);
-            if (onFailed != null)
+            if (!UserConnected)
             {
+                Debug.Log("TwitterMgr: tweet failed, no account connected: " + message);
                 onFailed(this);
+                return;
             }
-            return;
-        }
-        Debug.Log("TwitterMgr: tweeted as @" + connectedUser + ": " + message);
-        if (onSucceeded != null)
-        {
+            Debug.Log("TwitterMgr: tweeted as @" + connectedUser + ": " + message);
             onSucceeded(this);
-        }
+        });
     }
 }

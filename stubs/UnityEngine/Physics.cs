@@ -95,13 +95,12 @@ namespace UnityEngine
 
 	public struct ContactPoint
 	{
-		public Vector3 point, normal;
+		public Vector3 normal;
 	}
 
 	public class Collision
 	{
 		public ContactPoint[] contacts;
-		public Collider collider;
 	}
 
 	[Flags]
@@ -264,8 +263,8 @@ namespace UnityEngine
 				{
 					Vector3 normal = new Vector3(0.0f, 0.0f, 0.0f);
 					normal[bestAxis] = Math.Sign(bestPush);
-					ContactPoint contact = new ContactPoint { point = body.transform.position, normal = normal };
-					Collision collision = new Collision { contacts = new ContactPoint[] { contact }, collider = other };
+					ContactPoint contact = new ContactPoint { normal = normal };
+					Collision collision = new Collision { contacts = new ContactPoint[] { contact } };
 					Engine.Send(body.gameObject, "OnCollisionEnter", new object[] { collision });
 				}
 			}
