@@ -34,17 +34,14 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original)
 		{
-			GameObject source = original as GameObject ?? ((Component)original).gameObject;
-			GameObject clone = Cloner.Clone(source);
-			return original is GameObject ? (Object)clone : clone.GetComponent(original.GetType());
+			return Cloner.Clone((GameObject)original);
 		}
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			Object clone = Instantiate(original);
-			Transform t = clone is GameObject ? ((GameObject)clone).transform : ((Component)clone).transform;
-			t.position = position;
-			t.rotation = rotation;
+			GameObject clone = (GameObject)Instantiate(original);
+			clone.transform.position = position;
+			clone.transform.rotation = rotation;
 			return clone;
 		}
 
@@ -67,34 +64,17 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 
-		public static void Destroy(Object obj)
-		{
-			GameObject go = obj as GameObject;
-			if(go != null)
-			{
-				go.transform.parent = null;
-				Engine.Drop(go);
-			}
-			else if(obj is Component)
-			{
-				Component c = (Component)obj;
-				c.gameObject.components.Remove(c);
-				c.destroyed = true;
-			}
-		}
-
 		public static void DontDestroyOnLoad(Object obj)
 		{
-			GameObject go = obj as GameObject ?? ((Component)obj).gameObject;
-			go.transform.root.gameObject.keptOnLoad = true;
+			((GameObject)obj).transform.root.gameObject.keptOnLoad = true;
 		}
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public class RequireComponent : Attribute
 	{
-		public Type m_Type0;
-		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+		public Type requiredType;
+		public RequireComponent(Type requiredComponent) { requiredType = requiredComponent; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
@@ -109,8 +89,6 @@ namespace UnityEngine
 		private bool activeSelf = true;
 
 		public int layer;
-
-		public GameObject() : this("New Game Object") { }
 
 		public GameObject(string name)
 		{
@@ -170,9 +148,9 @@ namespace UnityEngine
 		{
 			foreach(RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				if(GetComponent(req.m_Type0) == null)
+				if(GetComponent(req.requiredType) == null)
 				{
-					Type concrete = req.m_Type0 == typeof(Collider) ? typeof(BoxCollider) : req.m_Type0;
+					Type concrete = req.requiredType == typeof(Collider) ? typeof(BoxCollider) : req.requiredType;
 					AddComponent(concrete);
 				}
 			}
@@ -250,16 +228,6 @@ namespace UnityEngine
 			return go;
 		}
 
-		public void SendMessage(string methodName)
-		{
-			SendMessage(methodName, null);
-		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			Engine.Send(this, methodName, value == null ? new object[0] : new object[] { value });
-		}
-
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
@@ -280,7 +248,6 @@ namespace UnityEngine
 
 		public Transform transform { get { return gameObject.transform; } }
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
 		public Renderer renderer { get { return gameObject.renderer; } }
 		public Collider collider { get { return gameObject.collider; } }
