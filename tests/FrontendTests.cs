@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -307,11 +306,6 @@ public class FrontendTests : GameTest
 		if(finished) setup.user.UpdateBestResults(index, setup.results);
 		Load(GameConstants.MenuLevelName);
 		Engine.Frame(1.0f / 60.0f);
-	}
-
-	private static void ShowSplashAgain()
-	{
-		typeof(FrontendManager).GetField("splashScreenShowed", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 	}
 
 	private static void With(string name, string value, Action act)

@@ -18,13 +18,6 @@ public class HazardTests : GameTest
 		return c.GetComponent<AnimationManager>().CurrentAnim.name;
 	}
 
-	static void Walk(float h, float seconds)
-	{
-		Axis("Horizontal", h);
-		Engine.Run(seconds);
-		Axis("Horizontal", 0.0f);
-	}
-
 	static void Up()
 	{
 		Axis("Vertical", 1.0f);

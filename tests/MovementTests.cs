@@ -38,13 +38,6 @@ public class MovementTests : GameTest
 		return go.AddComponent<T>();
 	}
 
-	static void Walk(float h, float seconds)
-	{
-		Axis("Horizontal", h);
-		Engine.Run(seconds);
-		Axis("Horizontal", 0.0f);
-	}
-
 	static void Jump()
 	{
 		Axis("Jump", 1.0f);

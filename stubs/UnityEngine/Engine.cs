@@ -219,11 +219,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void EnabledChanged(Behaviour b)
-		{
-			Sync(b);
-		}
-
 		// Start once, before the first FixedUpdate or Update, in the order the components were created
 		private static void RunStarts()
 		{

@@ -270,7 +270,7 @@ namespace UnityEngine
 			{
 				if(isEnabled == value) return;
 				isEnabled = value;
-				Engine.EnabledChanged(this);
+				Engine.Sync(this);
 			}
 		}
 
@@ -393,12 +393,7 @@ namespace UnityEngine
 			}
 			foreach(Component c in source.components)
 			{
-				if(c is Transform) continue;
-				Component copy = (Component)Activator.CreateInstance(c.GetType(), true);
-				copy.gameObject = go;
-				go.components.Add(copy);
-				Engine.Register(copy);
-				map[c] = copy;
+				if(!(c is Transform)) map[c] = go.AddComponent(c.GetType());
 			}
 			foreach(Transform child in source.transform)
 			{
