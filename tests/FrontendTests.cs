@@ -246,7 +246,7 @@ public class FrontendTests : GameTest
 	}
 
 	[Fact]
-	public void MenuShowsTheResultsAfterALevelAndAfterLeavingOne()
+	public void MenuShowsTheResultsAfterALevelAndTheMainMenuAfterLeavingOne()
 	{
 		Load(GameConstants.MenuLevelName);
 		AfterLevel(1, true, 100);
@@ -255,12 +255,11 @@ public class FrontendTests : GameTest
 		Assert.Equal("Level 2", Label(R + "titleLabel"));
 		Assert.Equal("01:40", Label(R + "numTimeLabel"));
 
-		// ScreenType.LevelSelection is MainMenu, so leaving a level (even the last) lands on its results too
+		// Leaving a level unfinished (even the last) lands on the main menu
 		AfterLevel(6, false, 0);
 		Assert.False(Live("Frontend/NewspaperScreen"));
-		Assert.False(Live("Frontend/MainMenuScreen"));
-		Assert.Equal("Level 7", Label(R + "titleLabel"));
-		Assert.Equal("00:00", Label(R + "numTimeLabel"));
+		Assert.False(Live("Frontend/LevelResultsScreen"));
+		Assert.True(Live(M + "levelButtons0"));
 	}
 
 	[Fact]

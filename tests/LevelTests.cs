@@ -226,7 +226,8 @@ public class LevelTests : GameTest
 		Click("InGameMenus/ConfirmExitScreen/yesButton");
 		Engine.Run(0.1f);
 		Assert.Equal(GameConstants.MenuLevelName, Application.loadedLevelName);
-		Assert.True(Live("Frontend/LevelResultsScreen"));
+		Assert.True(Live("Frontend/MainMenuScreen/levelButtons0"));
+		Assert.False(Live("Frontend/LevelResultsScreen"));
 		Assert.Equal(1.0f, Time.timeScale);
 	}
 

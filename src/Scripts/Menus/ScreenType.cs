@@ -12,7 +12,7 @@ public enum ScreenType
 	
 	Count,
 	
-	// The levels are selected on the main menu, and after the last level the newspaper is shown
-	LevelSelection = MainMenu,
+	// A finished level shows its results, and after the last level the newspaper is shown
+	LevelSelection = LevelResults,
 	LevelSelectionFinal = Newspaper,
 }
