@@ -65,7 +65,12 @@ public class MovementTests : GameTest
 		Axis("Vertical", 1.0f);
 		Engine.Run(0.3f);
 		Is(MainCharacter.PlayerState.ClimbingLadder, 4.0f, 3.8f);
-		Engine.Run(0.5f);
+		Axis("Vertical", 0.0f);
+		Jump();
+		Assert.Equal(MainCharacter.PlayerState.Jump, Player.State);
+		Engine.Run(1.0f);
+		Axis("Vertical", 1.0f);
+		Engine.Run(0.8f);
 		Axis("Vertical", 0.0f);
 		Assert.Equal(MainCharacter.PlayerState.Idle, Player.State);
 		Walk(1.0f, 0.3f);
@@ -115,6 +120,8 @@ public class MovementTests : GameTest
 		{
 			DeathSlide zip = Curve<DeathSlide>(3.0f, 2.0f, 1.0f, 4.0f, 3.0f, 4.5f, 13.0f, 2.5f);
 			zip.spline = zip.GetComponent<Spline>();
+			DeathSlide level = Curve<DeathSlide>(20.0f, 2.0f, 1.0f, 4.0f, 20.0f, 4.5f, 30.0f, 4.5f);
+			level.spline = level.GetComponent<Spline>();
 		});
 		Walk(1.0f, 0.25f);
 		Is(MainCharacter.PlayerState.UseDeathSlide, 3.0f, 3.5f);
@@ -126,6 +133,12 @@ public class MovementTests : GameTest
 		Engine.Run(1.0f);
 		Assert.NotEqual(MainCharacter.PlayerState.UseDeathSlide, Player.State);
 		Assert.True(Player.transform.position.x > 12.0f);
+
+		// A level line lets go with a jump too
+		Walk(1.0f, 0.6f);
+		Is(MainCharacter.PlayerState.UseDeathSlide, Player.transform.position.x, 3.5f);
+		Jump();
+		Assert.Equal(MainCharacter.PlayerState.Jump, Player.State);
 	}
 
 	[Fact]

@@ -45,37 +45,48 @@ namespace UnityEngine
 
 		public override Bounds bounds { get { return Box(center, new Vector3(2.0f * radius, height, 2.0f * radius)); } }
 
-		// Moves axis by axis, stopping at the face of the first solid collider in the way
+		// Moves axis by axis, stopping at the face of the nearest solid colliders in the way, each of which gets its hit;
+		// grounded when this move touched the ground
 		public CollisionFlags Move(Vector3 motion)
 		{
 			CollisionFlags flags = CollisionFlags.None;
-			if(motion.y != 0.0f) isGrounded = false;
+			isGrounded = false;
 			for(int axis = 0; axis < 3; axis++)
 			{
 				float d = motion[axis];
 				if(d == 0.0f) continue;
 				Bounds box = bounds;
-				Collider hit = null;
+				List<Collider> hits = new List<Collider>();
 				foreach(Collider other in Physics.Colliders())
 				{
 					if(!other.Solid || other.gameObject == gameObject || !Physics.LayersCollide(gameObject, other.gameObject)) continue;
 					Bounds ob = other.bounds;
 					if(!Physics.Overlap(box, ob, axis, Physics.Tolerance)) continue;
 					float gap = d > 0.0f ? ob.min[axis] - box.max[axis] : ob.max[axis] - box.min[axis];
-					if(d > 0.0f ? (gap >= -Physics.Tolerance && gap < d) : (gap <= Physics.Tolerance && gap > d))
+					if(!(d > 0.0f ? gap >= -Physics.Tolerance : gap <= Physics.Tolerance)) continue;
+					float stop = d > 0.0f ? Math.Max(gap, 0.0f) : Math.Min(gap, 0.0f);
+					if(hits.Count > 0 && Math.Abs(stop - d) <= Physics.Tolerance)
 					{
-						d = d > 0.0f ? Math.Max(gap, 0.0f) : Math.Min(gap, 0.0f);
-						hit = other;
+						hits.Add(other);
+					}
+					else if(Math.Abs(stop) < Math.Abs(d))
+					{
+						d = stop;
+						hits.Clear();
+						hits.Add(other);
 					}
 				}
 				Vector3 pos = transform.position;
 				pos[axis] += d;
 				transform.position = pos;
-				if(hit != null)
+				if(hits.Count > 0)
 				{
 					bool below = axis == 1 && motion.y < 0.0f;
 					flags |= axis != 1 ? CollisionFlags.Sides : (below ? CollisionFlags.Below : CollisionFlags.Above);
 					isGrounded |= below;
+				}
+				foreach(Collider hit in hits)
+				{
 					Vector3 normal = new Vector3(0.0f, 0.0f, 0.0f);
 					normal[axis] = motion[axis] > 0.0f ? -1.0f : 1.0f;
 					ControllerColliderHit info = new ControllerColliderHit { collider = hit, gameObject = hit.gameObject, normal = normal };
