@@ -21,9 +21,14 @@ public class LevelTests : GameTest
 		Assert.Equal(3, GameSetupInfo.Instance.results.totalFootprints);
 		Engine.Run(2.0f);
 		Assert.Equal("00:02", Label("InGameMenus/HUDScreen/timeLabel"));
+		// Off the start the player falls along the left limit box onto the bottom death box, then starts again
 		Axis("Horizontal", -1.0f);
 		Engine.Run(1.0f);
+		Axis("Horizontal", 0.0f);
 		Assert.Equal(-9.5f, Player.transform.position.x, 1);
+		Assert.Equal(MainCharacter.PlayerState.Dying, Player.State);
+		Engine.Run(1.0f);
+		Assert.Equal(MainCharacter.PlayerState.Idle, Player.State);
 		Assert.Equal(1.0f, Player.transform.position.y, 1);
 	}
 
@@ -56,8 +61,13 @@ public class LevelTests : GameTest
 		PlayLevel(0);
 		Assert.False(Live("MobileControls/up") || Live("MobileControls/shoot"));
 
+		// The interface's buttons are out of the play area: back from the left of the start, the player runs past them
+		Engine.Press(Find("MobileControls/left"), true);
+		Engine.Run(0.15f);
+		Engine.Press(Find("MobileControls/left"), false);
+		Assert.True(Player.transform.position.x < -1.0f);
 		Engine.Press(Find("MobileControls/right"), true);
-		Engine.Run(0.5f);
+		Engine.Run(0.7f);
 		Assert.True(Player.transform.position.x > 7.0f);
 		Engine.Press(Find("MobileControls/right"), false);
 		Engine.Press(Find("MobileControls/left"), true);
