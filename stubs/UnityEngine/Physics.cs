@@ -84,13 +84,13 @@ namespace UnityEngine
 					bool below = axis == 1 && motion.y < 0.0f;
 					flags |= axis != 1 ? CollisionFlags.Sides : (below ? CollisionFlags.Below : CollisionFlags.Above);
 					isGrounded |= below;
-				}
-				foreach(Collider hit in hits)
-				{
 					Vector3 normal = new Vector3(0.0f, 0.0f, 0.0f);
 					normal[axis] = motion[axis] > 0.0f ? -1.0f : 1.0f;
-					ControllerColliderHit info = new ControllerColliderHit { collider = hit, gameObject = hit.gameObject, normal = normal };
-					Engine.Send(gameObject, "OnControllerColliderHit", new object[] { info });
+					foreach(Collider hit in hits)
+					{
+						ControllerColliderHit info = new ControllerColliderHit { collider = hit, gameObject = hit.gameObject, normal = normal };
+						Engine.Send(gameObject, "OnControllerColliderHit", new object[] { info });
+					}
 				}
 			}
 			return flags;
