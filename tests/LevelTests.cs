@@ -23,9 +23,9 @@ public class LevelTests : GameTest
 		Assert.Equal("00:02", Label("InGameMenus/HUDScreen/timeLabel"));
 		// Off the start the player falls along the left limit box onto the bottom death box, then starts again
 		Axis("Horizontal", -1.0f);
-		Engine.Run(1.0f);
+		Engine.Run(2.5f);
 		Axis("Horizontal", 0.0f);
-		Assert.Equal(-9.5f, Player.transform.position.x, 1);
+		Assert.Equal(-39.5f, Player.transform.position.x, 1);
 		Assert.Equal(MainCharacter.PlayerState.Dying, Player.State);
 		Engine.Run(1.0f);
 		Assert.Equal(MainCharacter.PlayerState.Idle, Player.State);
