@@ -85,8 +85,8 @@ public class CharacterRenderer : MonoBehaviour
 		uvs[3] = new Vector2(1.0f, 1.0f);
 		
 		triIndexes[0] = 0;
-		triIndexes[1] = 1;
-		triIndexes[2] = 2;
+		triIndexes[1] = 2;
+		triIndexes[2] = 1;
 		triIndexes[3] = 1;
 		triIndexes[4] = 2;
 		triIndexes[5] = 3;

@@ -122,8 +122,8 @@ public class TileAtlasRenderer : MonoBehaviour
         uvs[3] = new Vector2(usMax, vsMax);
 
         triIndexes[0] = 0;
-        triIndexes[1] = 1;
-        triIndexes[2] = 2;
+        triIndexes[1] = 2;
+        triIndexes[2] = 1;
         triIndexes[3] = 1;
         triIndexes[4] = 2;
         triIndexes[5] = 3;

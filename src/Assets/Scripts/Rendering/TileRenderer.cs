@@ -59,8 +59,8 @@ public class TileRenderer : MonoBehaviour
         uvs[3] = new Vector2(uMax, vMax);
 
         triIndexes[0] = 0;
-        triIndexes[1] = 1;
-        triIndexes[2] = 2;
+        triIndexes[1] = 2;
+        triIndexes[2] = 1;
         triIndexes[3] = 1;
         triIndexes[4] = 2;
         triIndexes[5] = 3;
