@@ -29,7 +29,7 @@ namespace UnityEngine
 			LayerMask.names[layer] = name;
 		}
 
-		// One frame: the fixed steps for the scaled time gone by, then Update, OnGUI and a pending level load
+		// One frame: the fixed steps for the scaled time gone by, then Update, OnGUI (layout, repaint) and a pending level load
 		public static void Frame(float seconds)
 		{
 			inFrame = true;
@@ -46,7 +46,11 @@ namespace UnityEngine
 			Time.deltaTime = seconds * Time.timeScale;
 			RunStarts();
 			Each("Update");
-			Each("OnGUI");
+			foreach(EventType type in new EventType[] { EventType.Layout, EventType.Repaint })
+			{
+				Event.current = new Event { type = type };
+				Each("OnGUI");
+			}
 			inFrame = false;
 			if(pendingLevel != null)
 			{

@@ -144,6 +144,15 @@ namespace UnityEngine
 		public static void Label(Rect position, Texture image, GUIStyle style) { }
 	}
 
+	public enum EventType { Layout, Repaint }
+
+	// The GUI event that OnGUI is called for; a frame calls OnGUI for a layout and then for a repaint
+	public class Event
+	{
+		public static Event current { get; internal set; }
+		public EventType type;
+	}
+
 	public class GUIStyleState
 	{
 		public Texture2D background;

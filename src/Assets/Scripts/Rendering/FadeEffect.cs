@@ -51,8 +51,9 @@ public class FadeEffect : MonoBehaviour
         // Don't render stuff if not in fading mode
         if(!fading) return;
         
-        // Update fading time
-        timeFading += Time.deltaTime;
+        // Update fading time, once a frame (OnGUI is called for every GUI event)
+        if(Event.current.type == EventType.Repaint)
+            timeFading += Time.deltaTime;
         float progress = Mathf.Clamp01(timeFading / totalFadingTime);
         if(progress == 1.0f && !fadeToColor && finishedCallback == null)
         {
