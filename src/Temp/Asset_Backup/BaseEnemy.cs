@@ -69,7 +69,7 @@ public class BaseEnemy : MonoBehaviour
              * simplified. We must found a value slightly lower than the result of the formula for killing the player.
              */
             Vector3 playerDist = player.transform.position - transform.position;
-            bool killTheCharacter = playerDist.y > 0.5f * Mathf.Sqrt(3);
+            bool killTheCharacter = playerDist.y <= 0.5f * Mathf.Sqrt(3);
             if (killTheCharacter)
             {
                 player.Die();
