@@ -59,7 +59,7 @@ public class MovingPlatform : MonoBehaviour
 		
 		// Now calculate the fraction according to the total length
 		float tOffset = 0.0f;
-		if(totalLength > 0.0f)
+		if(totalLength > 0.0f && !stop)
 		{
 			tOffset = l / totalLength;
 		}
@@ -69,6 +69,10 @@ public class MovingPlatform : MonoBehaviour
 		while(t > 1.0f)
 		{
 			t--;
+		}
+		while(t < 0.0f)
+		{
+			t++;
 		}
 		
 		// Calculate the resulting position in that t parameter
@@ -103,7 +107,7 @@ public class MovingPlatform : MonoBehaviour
 		for(int i = 0; i < trajectory.Length - 1; i++)
 		{
 			accLength += linkLengths[i];
-			nodeTs[i + 1] = accLength / totalLength;
+			nodeTs[i + 1] = totalLength > 0.0f ? accLength / totalLength : (i + 1.0f) / trajectory.Length;
 		}
 
 		// Set some constraints in the t parameter (just for security)
