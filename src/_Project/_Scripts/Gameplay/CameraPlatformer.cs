@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class PlatformerCamera : MonoBehaviour {
+public class CameraPlatformer : MonoBehaviour {
 	public Transform target;
 
 	private LevelManager levelManager;
