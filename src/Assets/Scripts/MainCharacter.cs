@@ -1218,7 +1218,7 @@ public class MainCharacter : MonoBehaviour
     private void UpdateMovingPlatform(float deltaTime)
     {
         // Check if we are in a moving platform
-        if (controller.isGrounded)
+        if (controller.isGrounded && lastGround != null)
         {
             MovingPlatform platform = lastGround.GetComponent<MovingPlatform>();
             if (platform != null)

@@ -159,8 +159,11 @@ public class IntermittentHazard : MonoBehaviour
 			timer = dangerTime;
 		}
 
-		audioSource.clip = dangerSound;
-		audioSource.Play();
+		if (!audioSource.isPlaying)
+		{
+			audioSource.clip = dangerSound;
+			audioSource.Play();
+		}
 	}
 	
 	void UpdateDanger(float deltaTime)
