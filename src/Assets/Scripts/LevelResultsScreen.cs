@@ -260,8 +260,8 @@ public class LevelResultsScreen : BaseScreen
 		if(postMsgLabel != null)
 		{ 
 			postMsgLabel.text = Localization.instance.Get("Error_Twitter_Msg"); 
-			twitterButton.isEnabled = true;
 		}
+		twitterButton.isEnabled = true;
 	}
 	
 	public void OnFacebookPostSucceded(FacebookMgr twitter)
@@ -275,8 +275,8 @@ public class LevelResultsScreen : BaseScreen
 		if(postMsgLabel != null)
 		{ 
 			postMsgLabel.text = Localization.instance.Get("Error_Facebook_Msg"); 
-			facebookButton.isEnabled = true;
 		}
+		facebookButton.isEnabled = true;
 	}
 		
 	// Join the buttons

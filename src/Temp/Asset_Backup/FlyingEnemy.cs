@@ -46,9 +46,9 @@ public class FlyingEnemy : BaseEnemy
         Vector2 toWaypoint = new Vector2(posDiff.x, posDiff.y);
         if (toWaypoint.sqrMagnitude < 0.1f)
         {
+            SelectNextWaypoint();
             posDiff = NextWaypoint.transform.position - transform.position;
             toWaypoint = new Vector2(posDiff.x, posDiff.y);
-            SelectNextWaypoint();
         }
 
         toWaypoint.Normalize();

@@ -61,7 +61,9 @@ public class Checkpoint : BaseCheckpoint
             movingRock = true;
             rock.texture = activeRockTexture;
             ResizeRock();
-            
+		}
+		if (!activated)
+		{
 			if (checkpointSound != null)
 			{
 				player.PlaySound(checkpointSound);
