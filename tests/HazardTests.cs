@@ -153,6 +153,7 @@ public class HazardTests : GameTest
 		Assert.Equal(MainCharacter.PlayerState.Dying, Player.State);
 		Assert.False(bullets[0].gameObject.active);
 		Assert.Equal(1.0f, bullets[0].GetComponent<MeshFilter>().mesh.uv[0].x);
+		Assert.Equal(new int[] { 0, 2, 1, 1, 2, 3 }, bullets[0].GetComponent<MeshFilter>().mesh.triangles);
 		Assert.True(bullets[4].gameObject.active);
 		Assert.Equal(0.0f, bullets[4].GetComponent<MeshFilter>().mesh.uv[0].x);
 	}
@@ -216,6 +217,26 @@ public class HazardTests : GameTest
 		Engine.Run(1.2f);
 		Assert.Equal(MainCharacter.PlayerState.Dying, Player.State);
 		Assert.Equal(BaseEnemy.EnemyState.Idle, touched.State);
+	}
+
+	[Fact]
+	public void EnemyTriggerSparesAPlayerLandingOnItAndKillsOneWalkingIntoIt()
+	{
+		Arena(() =>
+		{
+			Thing("Enemy", 9.0f, 0.5f, 1.0f, 1.0f, true, "Idle", "Run", "KO").AddComponent<BaseEnemy>();
+			Thing("Enemy", 20.0f, 0.5f, 1.0f, 1.0f, true, "Idle", "Run", "KO").AddComponent<BaseEnemy>();
+		});
+		Engine.Run(2.0f);
+		Axis("Horizontal", 1.0f);
+		Axis("Jump", 1.0f);
+		Engine.Run(0.1f);
+		Axis("Jump", 0.0f);
+		Engine.Run(1.0f);
+		Assert.Equal(MainCharacter.PlayerState.Run, Player.State);
+		Assert.True(Player.transform.position.x > 10.0f);
+		Engine.Run(0.8f);
+		Assert.Equal(MainCharacter.PlayerState.Dying, Player.State);
 	}
 
 	[Fact]

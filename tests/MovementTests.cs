@@ -176,7 +176,7 @@ public class MovementTests : GameTest
 	[Fact]
 	public void MovingPlatformCarriesThePlayerStandingOnIt()
 	{
-		MovingPlatform platform = null;
+		MovingPlatform platform = null, still = null;
 		Arena(() =>
 		{
 			platform = Scenes.Box("Platform", new Vector3(0.0f, 0.0f, 0.0f), new Vector3(6.0f, 0.5f, 1.0f), false).AddComponent<MovingPlatform>();
@@ -184,6 +184,9 @@ public class MovementTests : GameTest
 			GameObject path = new GameObject("Path");
 			platform.trajectory = new Transform[] { Point(path, 6.0f, 1.75f), Point(path, 20.0f, 1.75f) };
 			platform.velocity = 3.0f;
+			still = Scenes.Box("Still", new Vector3(0.0f, 0.0f, 0.0f), new Vector3(2.0f, 0.5f, 1.0f), false).AddComponent<MovingPlatform>();
+			still.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+			still.trajectory = new Transform[] { Point(path, 40.0f, 5.0f), Point(path, 40.0f, 5.0f) };
 		});
 		Axis("Horizontal", 0.5f);
 		Jump();
@@ -196,6 +199,7 @@ public class MovementTests : GameTest
 		Assert.Equal(start.x + 3.0f, platform.transform.position.x, 1);
 		Assert.Equal(1.75f, platform.transform.position.y, 2);
 		Is(MainCharacter.PlayerState.Idle, platform.transform.position.x + onIt, 3.0f);
+		Assert.Equal(new Vector3(40.0f, 5.0f, 0.0f), still.transform.position);
 	}
 
 	[Fact]
@@ -209,7 +213,7 @@ public class MovementTests : GameTest
 			go.transform.position = new Vector3(0.0f, 0.0f, -10.0f);
 			camera = go.AddComponent<Camera>();
 			camera.orthographicSize = 12.0f;
-			go.AddComponent<PlatformerCamera>().target = Player.transform;
+			go.AddComponent<CameraPlatformer>().target = Player.transform;
 			BackgroundRenderer back = new GameObject("Background").AddComponent<BackgroundRenderer>();
 			back.transform.position = new Vector3(2.0f, 3.0f, 10.0f);
 			back.scaleX = 0.5f;
@@ -261,7 +265,7 @@ public class MovementTests : GameTest
 		Assert.Equal(new Vector3(2.0f, 1.0f, 0.0f), mesh.vertices[3]);
 		Assert.Equal(new Vector2(0.25f, 0.625f), mesh.uv[0]);
 		Assert.Equal(new Vector2(0.3125f, 0.875f), mesh.uv[3]);
-		Assert.Equal(new int[] { 0, 1, 2, 1, 2, 3 }, mesh.triangles);
+		Assert.Equal(new int[] { 0, 2, 1, 1, 2, 3 }, mesh.triangles);
 		Assert.Same(tile.atlas.texture, tile.renderer.material.mainTexture);
 	}
 
@@ -282,7 +286,7 @@ public class MovementTests : GameTest
 		Assert.Equal(8, mesh.vertices.Length);
 		Assert.Equal(new Vector3(7.0f, 3.0f, 0.0f), mesh.vertices[7]);
 		Assert.Equal(new Vector2(0.3125f, 0.875f), mesh.uv[7]);
-		Assert.Equal(new int[] { 0, 1, 2, 1, 2, 3, 4, 5, 6, 5, 6, 7 }, mesh.triangles);
+		Assert.Equal(new int[] { 0, 2, 1, 1, 2, 3, 4, 6, 5, 5, 6, 7 }, mesh.triangles);
 		Assert.Same(batch.atlas.texture, batch.renderer.material.mainTexture);
 		Assert.False(tiles[0].enabled || tiles[0].renderer.enabled || tiles[1].enabled || tiles[1].renderer.enabled);
 		Assert.True(tiles[2].enabled && tiles[2].renderer.enabled);
@@ -320,6 +324,7 @@ public class MovementTests : GameTest
 		Assert.False(torch.CurrentAnim.Playing);
 
 		Mesh player = Player.GetComponent<MeshFilter>().mesh;
+		Assert.Equal(new int[] { 0, 2, 1, 1, 2, 3 }, player.triangles);
 		Walk(1.0f, 0.2f);
 		Assert.True(player.uv[0].x > player.uv[1].x);
 		Walk(-1.0f, 0.4f);
