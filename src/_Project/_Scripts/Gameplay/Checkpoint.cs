@@ -56,14 +56,15 @@ public class Checkpoint : BaseCheckpoint
 	{
 		levelMgr.ActivateCheckpoint(this);
 
-		if (!activated && rock != null)
-		{
-            movingRock = true;
-            rock.texture = activeRockTexture;
-            ResizeRock();
-		}
 		if (!activated)
 		{
+			if (rock != null)
+			{
+				movingRock = true;
+				rock.texture = activeRockTexture;
+				ResizeRock();
+			}
+            
 			if (checkpointSound != null)
 			{
 				player.PlaySound(checkpointSound);
